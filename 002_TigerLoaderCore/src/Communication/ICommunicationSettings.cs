@@ -1,0 +1,13 @@
+namespace TigerLoaderCore.Communication
+{
+    /// <summary>
+    /// Communication setting interface.
+    /// </summary>
+    internal interface ICommunicationSettings
+    {
+        /// <summary>
+        /// SM Unit IP address.
+        /// </summary>
+        string IP { set; get; }
+    }
+}
