@@ -847,7 +847,7 @@ namespace FTPUtils
                 responseStream.Close();
                 response.Close();
 
-                log = log + "Directory creating succeeded.\n";
+                log = log + "Rename succeeded.\n";
             }
             catch (Exception ex)
             {
