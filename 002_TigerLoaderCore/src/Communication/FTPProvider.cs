@@ -115,8 +115,7 @@ namespace TigerLoaderCore.Communication
             }
             catch (Exception exc)
             {
-                // This text names MMSProvider even though it is written from the FTP provider.
-                message += "MMSProvider SetSettings failed. " + exc.Message + "\n";
+                message += "FTPProvider SetSettings failed. " + exc.Message + "\n";
                 success = false;
             }
 
@@ -158,7 +157,7 @@ namespace TigerLoaderCore.Communication
             {
                 // The local file is read fully into memory before upload; a read failure is
                 // rethrown and caught below as a Put failure.
-                if (!m_connection.UploadFile(m_fileIO.LoadFile(sourcePath), destinationPath, ref message))
+                if (!m_connection.UploadFile(m_fileIO.LoadFile(sourcePath), destinationPath, out message))
                 {
                     throw new Exception("FTP UploadFile failed.");
                 }
@@ -192,7 +191,7 @@ namespace TigerLoaderCore.Communication
 
                 // The local file is written only after a successful download, so a failed download
                 // leaves any existing local file in place.
-                if (m_connection.DownloadFile(ref file, sourcePath, ref message))
+                if (m_connection.DownloadFile(out file, sourcePath, out message))
                 {
                     m_fileIO.SaveFile(file, destinationPath);
                 }
@@ -225,7 +224,7 @@ namespace TigerLoaderCore.Communication
 
             try
             {
-                if (!m_connection.MkDir(folderPath, ref message))
+                if (!m_connection.MkDir(folderPath, out message))
                 {
                     throw new Exception("FTP MkDir failed.");
                 }
@@ -256,7 +255,7 @@ namespace TigerLoaderCore.Communication
             {
                 // An exception is reported as not existing, so false can mean either missing or
                 // unreachable.
-                exist = m_connection.Exist(path, ref message);
+                exist = m_connection.Exist(path, out message);
             }
             catch (Exception exc)
             {
@@ -366,7 +365,7 @@ namespace TigerLoaderCore.Communication
             try
             {
                 // The second argument is the new name, passed as given.
-                if (!m_connection.Rename(oldFilePath, newFileName, ref message))
+                if (!m_connection.Rename(oldFilePath, newFileName, out message))
                 {
                     throw new Exception("FTP Rename failed.");
                 }
