@@ -8,13 +8,9 @@ using System.Resources;
 using DRAVEVIO.PCM.Data;
 using DRAVEVIO.PCM.Data.EnumTypes;
 using DRAVEVIO.PCM.PCMInterfaces;
-using DRAVEVIO.PCM.PCMInterfaces.IO;
-using DRAVEVIO.PCM.PCMInterfaces.ProjectObject;
 using DRAVEVIO.PCM.PCMInterfaces.Communication;
 using DRAVEVIO.PCM.PCMInterfaces.Connectivity;
 using DRAVEVIO.PCM.PCMInterfaces.Connectivity.CDS;
-using DRAVEVIO.PCM.PCMInterfaces.Connectivity.CDS.API;
-using DRAVEVIO.PCM.PCMInterfaces.Connectivity.SCL;
 using DRAVEVIO.PCM.PCMInterfaces.Tools;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.PST;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.IEDUM;
@@ -30,9 +26,6 @@ using DRAVEVIO.PCM.Tools.ICMInterfaces;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.MonitoringInterfaces;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.DRInterfaces;
 using DRAVEVIO.PCM.Utility.Exceptions;
-using Crownwood.DotNetMagic.Docking;
-using Crownwood.DotNetMagic.Controls;
-using DRAVEVIO.FI.Tiger.ConPack.PropertyConfiguration;
 using System.Security.Principal;
 using Logging = DRAVEVIO.PCM.Utility.Logging;
 using ConPackUtilities = DRAVEVIO.PCM.ObjectTypes.FI.Tiger.ConPackUtilities;
@@ -52,7 +45,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
         ISCLTypeDataBroker, ICMBroker, ILCTDispatcherBroker,
         
         //Dispatcher
-        CMTInterfaces.ICMTBrokers, IPCMParameterForCommunicationBroker, IPCMLanguageMappingBroker,
+        ICMTBrokers, IPCMParameterForCommunicationBroker, IPCMLanguageMappingBroker,
         IPCMTransactionDispatcherBroker, IIEDUMDispatcherBroker, ISCLDispatcherBroker, IPCMCDSDispatcherBroker,
         IPCMGetLanguageMappedParameterDataBroker,
         

@@ -2,30 +2,19 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using DRAVEVIO.FI.PropertyDefinitionsTiger;
 using DRAVEVIO.PCM.PCMInterfaces;
-using DRAVEVIO.PCM.PCMInterfaces.Data.CDSInterfaces;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.MonitoringInterfaces;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.DRInterfaces;
-using DRAVEVIO.PCM.PCMInterfaces.Data.SCLDSInterfaces;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.CRW;
 using DRAVEVIO.PCM.PCMInterfaces.CMTInterfaces;
 using DRAVEVIO.PCM.PCMInterfaces.Data.ParameterDataServer;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.PST;
-using DRAVEVIO.PCM.PCMInterfaces.VariableList;
 using DRAVEVIO.PCM.Tools.ACTInterfaces;
-using DRAVEVIO.PCM.Tools.LCTInterfaces;
 using DRAVEVIO.PCM.Tools.ICMInterfaces;
-using DRAVEVIO.PCM.ProjectDataServer;
 using DRAVEVIO.PCM.PCMConfigurationWizard;
 using DRAVEVIO.PCM.PCMInterfaces.Tools.IEDUM;
-using DRAVEVIO.PCM.PCMInterfaces.Connectivity.ISC;
-using DRAVEVIO.PCM.ObjectTypes.ObjectTypeCommon;
-using DRAVEVIO.PCM.LoggingUtilities;
 using DRAVEVIO.PCM.Utility.Exceptions;
-using Utility = DRAVEVIO.FI.ObjectTypeCommon.Utility;
 using DRAVEVIO.PCM.ObjectTypes.FI.Tiger.Converter;
-using ParameterReader = DRAVEVIO.FI.ParameterReader.ParameterReader;
 
 namespace DRAVEVIO.PCM.ObjectTypes.FI
 {
@@ -60,6 +49,129 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
     DRAVEVIO.PCM.PCMInterfaces.IPCMLocalization_v2,
     DRAVEVIO.PCM.PCMInterfaces.IPCMLocalization
   {
+    // Folder of the imported application designs, under <data>\FIConPackImportedCID\REF615.
+    private const string APPLICATION_DESIGNS_PATH = "ApplicationDesigns";
+    // Base name of the AD resources (ad.resources) in a Language Support folder.
+    private const string AD_RES_PATH = "ad";
+    private string connpackVersion = "2.0";
+
+    private IPCMKernel kernel;
+    private System.Resources.ResourceManager resourceManager = new System.Resources.ResourceManager(typeof(TigerObject));
+    private PreConfigurationImport import = new PreConfigurationImport();
+    private IPCMNavigatorStructureObject activeWizNso;
+
+    // Parameters per IED guid, under keys "shortName+typeName".
+    private Dictionary<Guid, Dictionary<string, List<IParameterTypeData>>> collectedParameters = new Dictionary<Guid, Dictionary<string, List<IParameterTypeData>>>();
+    // Device and type data documents per IED subscription guid.
+    private Dictionary<Guid, System.Xml.XmlDocument> ad_documents = new Dictionary<Guid, System.Xml.XmlDocument>();
+    private Dictionary<Guid, System.Xml.XmlDocument> ad_type_data_documents = new Dictionary<Guid, System.Xml.XmlDocument>();
+    private List<string> l_SclDispTempFolders = new List<string>();
+
+    // Timing of GetParameters: ticks spent and loops run.
+    private long fileReadTime;
+    private long parameterTypeDataReading;
+    private long parameterReaderReading;
+    private long parameterLooperCount;
+    private long parameterInnerLooperCount;
+
+    private delegate System.Windows.Forms.DialogResult InvokeDelegate();
+
+    public string Name
+    {
+      get { return "Tiger"; }
+    }
+
+    private string ConPackRevision
+    {
+      get { return connpackVersion; }
+    }
+
+    // The host gives its kernel once, before anything else.
+    public void Initialize(IPCMKernel kernel)
+    {
+      this.kernel = kernel;
+      RemoveOnce_PossiblePreviousSubTypeConfigurations();
+    }
+
+    // The tool verbs of the object.
+    public List<PCMVerb> GetVerbs(IPCMNavigatorStructureObject nso)
+    {
+      List<PCMVerb> verbs = new List<PCMVerb>();
+      verbs.Add(new PCMVerb(resourceManager.GetString("importVerb"), import_Click));
+      verbs.Add(new PCMVerb(resourceManager.GetString("cetImportVerb"), CETimport_Click));
+      verbs.Add(new PCMVerb(resourceManager.GetString("wizardVerb"), wizard_Click));
+      verbs.Add(new PCMVerb(resourceManager.GetString("updateVerb"), updateVerb_Click));
+      verbs.Add(new PCMVerb(resourceManager.GetString("typeDataImporterVerb"), typeDataImporter_Click));
+      verbs.Add(new PCMVerb(resourceManager.GetString("addHWModulesVerb"), addHWModules_Click));
+      return verbs;
+    }
+
+    // The parameter menu of the IED: the AD file's menus, merged, with links to setting
+    // parameters split into the settings groups.
+    public IParameterMenu GetParameterMenu(IPCMNavigatorStructureObject nso)
+    {
+      System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
+      xmlDocument.XmlResolver = null;
+      xmlDocument.Load(Tiger.ConPackUtilities.ConPackUtilities.GetADFilePath(nso));
+      FixMultipleMenus(ref xmlDocument);
+
+      string commonSA = xmlDocument.DocumentElement.GetNamespaceOfPrefix("commonSA");
+      List<string> sgNames = new List<string>();
+      foreach (System.Xml.XmlElement parameter in xmlDocument.GetElementsByTagName("Parameter", commonSA))
+      {
+        if (string.Compare(parameter.GetAttribute("dataCategory"), "SETTING", true) == 0)
+          sgNames.Add(parameter.GetAttribute("name"));
+      }
+
+      ParameterMenu root = new ParameterMenu(Name);
+      root.Caption = Name;
+      foreach (System.Xml.XmlElement menu in xmlDocument.GetElementsByTagName("Menu", commonSA))
+      {
+        if (menu.ParentNode.LocalName != "Menu")
+          root.addMenu(CreateParameterMenu(menu, root));
+      }
+      return AddChildSGMenus(root, sgNames);
+    }
+
+    // A Menu element and its sub menus; a Menu with a parameter attribute links that parameter.
+    private ParameterMenu CreateParameterMenu(System.Xml.XmlElement menu, IParameterMenu parent)
+    {
+      ParameterMenu parameterMenu = new ParameterMenu(menu.GetAttribute("name"));
+      parameterMenu.Caption = menu.GetAttribute("name");
+      parameterMenu.LinkedParameter = menu.HasAttribute("parameter") ? menu.GetAttribute("parameter") : null;
+      parameterMenu.Parent = parent;
+      foreach (System.Xml.XmlNode child in menu.ChildNodes)
+      {
+        if (child.LocalName == "Menu")
+          parameterMenu.addMenu(CreateParameterMenu((System.Xml.XmlElement)child, parameterMenu));
+      }
+      return parameterMenu;
+    }
+
+    private IPCMNavigatorStructureObject GetParentIEDNso(IPCMNavigatorStructureObject nso)
+    {
+      return Tiger.ConPackUtilities.ConPackUtilities.GetParentNso(nso, DRAVEVIO.PCM.Data.EnumTypes.DataStructureObjectType.IED);
+    }
+
+    // The folder of the imported application designs; its revision sub-folders hold the
+    // description files.
+    private string GetDescriptionFileDirectory(IPCMNavigatorStructureObject nso)
+    {
+      return Path.Combine(Path.Combine(Path.Combine(nso.Kernel.PCMDataLocation, "FIConPackImportedCID"), "REF615"), APPLICATION_DESIGNS_PATH);
+    }
+
+    // The configuration data was resynchronized: cached documents and parameters are stale.
+    private void cds_CDSResyncControlsEvent(object sender, EventArgs e)
+    {
+      collectedParameters.Clear();
+      Unload_ad_documents(null);
+    }
+
+    public void Dispose()
+    {
+      DeleteSCLDispatcherTempFiles();
+    }
+
     // Rebuilds a menu so that settings-group parameters are placed under one "settingGroup N"
     // branch per group. Other linked menus are kept as they are, and unlinked menus are rebuilt
     // recursively. The input menu is left unchanged, and a new menu is returned.
@@ -211,6 +323,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
       foreach (System.Xml.XmlNode node8 in nodesToBeAdded.Keys)
       {
         System.Xml.XmlNode nodeWithA = node8;
+        if (!checkedNodes.Contains(nodeWithA))
         foreach (System.Xml.XmlNode node9 in nodesToBeAdded[node8])
         {
           System.Xml.XmlNode nodeToA = node9;
