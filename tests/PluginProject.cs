@@ -9,7 +9,7 @@ using DRAVEVIO.PCM.Project;
 namespace Tests
 {
     /// <summary>
-    /// A small project in the host stand-in: an IED of the plug-in's type in a bay, with an AD file,
+    /// A small project in the host stand-in: the communication structure and an IED of the plug-in's type in a bay, with an AD file,
     /// its ad.resources and two logical nodes, and the plug-in initialized on its kernel.
     /// </summary>
     public class PluginProject
@@ -44,6 +44,7 @@ namespace Tests
 
         public readonly string Data = Device.NewFolder();
         public readonly PCMKernel Kernel;
+        public readonly PCMObject Subnetwork;
         public readonly PCMObject IED;
         public readonly PCMObject Protection;
         public readonly PCMObject System;
@@ -52,6 +53,9 @@ namespace Tests
         public PluginProject()
         {
             Kernel = new PCMKernel(Data);
+            Subnetwork = Kernel.Root.Add("PCM Computer Node", new PCMObjectTypeInfo("PCM Computer Node", DataStructureObjectType.ComputerNode))
+                .Add("IEC61850 OPC Server", new PCMObjectTypeInfo("IEC61850 OPC Server", DataStructureObjectType.OPCServer))
+                .Add("IEC61850 Subnetwork", new PCMObjectTypeInfo("IEC61850 Subnetwork", DataStructureObjectType.IEC61850Subnetwork));
             PCMObject bay = Kernel.Root.Add("Bay1", new PCMObjectTypeInfo("Bay", DataStructureObjectType.IEC61850BayElement));
             IED = bay.Add("IED1", new PCMObjectTypeInfo("Tiger", DataStructureObjectType.IED));
             IED.SetPropertyValue("OrderCode", "HBFHAEAGNCA1BNN1XB");
