@@ -57,6 +57,8 @@ namespace Tests
             Assert.True(m_ftp.Exist("\\" + m_folder + "\\", out m_log), m_log);
             Assert.True(m_ftp.Exist("\\" + m_folder + "\\*.txt", out m_log), m_log);
             Assert.False(m_ftp.Exist("\\" + m_folder + "\\*.bin", out m_log), m_log);
+            File.WriteAllText(Local("unit.v2.cfg"), "x");
+            Assert.True(m_ftp.Exist("\\" + m_folder + "\\*.cfg", out m_log), m_log);
         }
 
         [Fact]

@@ -177,10 +177,10 @@ namespace FTPUtils
         {
             try
             {
-                // The extension is everything after the first dot, so "a.tar.gz" gives "tar.gz"
-                // and "*.txt" gives "txt". With no dot, IndexOf returns -1, the start becomes 0,
+                // The extension is everything after the last dot, so "a.b.txt" gives "txt" and
+                // "*.txt" gives "txt". With no dot, LastIndexOf returns -1, the start becomes 0,
                 // and the whole name is returned.
-                int startIndex = fileName.IndexOf('.');
+                int startIndex = fileName.LastIndexOf('.');
                 int length = startIndex + 1;
                 return fileName.Substring(length, fileName.Length - length);
             }
@@ -374,22 +374,18 @@ namespace FTPUtils
                                 log = log + "Host response: " + errorResponse.StatusDescription + "\n";
                                 log = log + "Directory " + dirPath + " was not found.\n";
                                 
-                                if(response != null)
-                                {
-                                    response.Close();
-                                }
+                                errorResponse.Close();
 
                                 return false;
                             // This covers login, permission and other server errors, which must
                             // not be mistaken for a missing folder.
                             default:
-                                if (response != null)
-                                {
-                                    response.Close();
-                                }
+                                errorResponse.Close();
                                 throw new Exception("Failed to get list directory. Host response: " + errorResponse.StatusDescription);
                         }
                     }
+                    // With no response (a timeout or an unreachable host) nothing was listed.
+                    throw;
                 }
                 if (response != null)
                 {
@@ -538,11 +534,12 @@ namespace FTPUtils
                 // write file to stream
                 lock (m_credentials)
                 {
-                    Stream fileStream = request.GetRequestStream();
-                    fileStream.Write(file, 0, file.Length);
                     // Closing the request stream is what completes the STOR transfer. Success is
                     // logged without reading a response.
-                    fileStream.Close();
+                    using (Stream fileStream = request.GetRequestStream())
+                    {
+                        fileStream.Write(file, 0, file.Length);
+                    }
                 }
 
                 log = log + "Upload succeeded.\n";
@@ -592,20 +589,24 @@ namespace FTPUtils
                 int part = 1024;
                 List<byte[]> fParts = new List<byte[]>();
 
-                while (length != 0)
+                // Closing the response closes its stream and the connection.
+                using (WebResponse response = request.GetResponse())
                 {
-                    byte[] filePart = new byte[part];
-                    length = request.GetResponse().GetResponseStream().Read(filePart, 0, filePart.Length);
-                    // A short read is trimmed to its real length, so every stored part holds only
-                    // received bytes. The final 0-byte read adds an empty part, which does not
-                    // change the total.
-                    if(length < part)
+                    while (length != 0)
                     {
-                        byte[] partReady = new byte[length];
-                        System.Array.Copy(filePart, partReady, partReady.Length);
-                        filePart = partReady;
+                        byte[] filePart = new byte[part];
+                        length = response.GetResponseStream().Read(filePart, 0, filePart.Length);
+                        // A short read is trimmed to its real length, so every stored part holds only
+                        // received bytes. The final 0-byte read adds an empty part, which does not
+                        // change the total.
+                        if(length < part)
+                        {
+                            byte[] partReady = new byte[length];
+                            System.Array.Copy(filePart, partReady, partReady.Length);
+                            filePart = partReady;
+                        }
+                        fParts.Add(filePart);
                     }
-                    fParts.Add(filePart);
                 }
 
                 // The total size is only known after all parts are in. For example, reads of 1024,
