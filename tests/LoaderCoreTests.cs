@@ -150,6 +150,19 @@ namespace Tests
         }
 
         [Fact]
+        public void EachScriptIsParsedAgain()
+        {
+            Assert.False(Run("Format ftp1"));
+            Assert.True(Run("SetOrdNum HBF123"), m_loader.GetReport());
+            string other = Path.Combine(m_folder, "other.script");
+            File.WriteAllLines(other, new[] { "SetEeprom 0A0B", "SetProdInfo REF615" });
+            m_status.Clear();
+            Assert.True(m_loader.ExecuteScript(other), m_loader.GetReport());
+            Assert.Contains("2/2 SetProdInfo REF615 ... OK", m_status);
+            Assert.DoesNotContain(m_status, s => s.Contains("SetOrdNum"));
+        }
+
+        [Fact]
         public void ScriptWithoutCommandsFails()
         {
             Assert.False(Run("# nothing", "+A1", ""));
@@ -216,6 +229,7 @@ namespace Tests
             Assert.Contains("Core SetProdInfo succeeded.", m_loader.GetReport());
             m_loader.ClearReport();
             Assert.DoesNotContain("REF615", m_loader.GetReport());
+            Assert.Equal(string.Empty, m_loader.GetLastEvent());
         }
     }
 }

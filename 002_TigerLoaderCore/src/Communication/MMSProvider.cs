@@ -114,6 +114,12 @@ namespace TigerLoaderCore.Communication
                 // set settings
                 m_settings = (MMSSettings)settings;
 
+                // a connection already open is closed before it is replaced
+                if (m_connection != null)
+                {
+                    m_connection.Disconnect(ref message);
+                }
+
                 // create connection
                 m_connection = new MMSConnection(m_settings.ServerName, m_settings.IP, m_settings.Password, m_settings.Timeout);
 

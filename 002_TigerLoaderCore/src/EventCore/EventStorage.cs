@@ -89,8 +89,10 @@ namespace TigerLoaderCore.EventCore
         {
             try
             {
-                // Only the list is cleared; the counters keep their totals.
                 m_events.Clear();
+                m_errorCounter = 0;
+                m_warningCounter = 0;
+                m_infoCounter = 0;
             }
             catch (Exception exc)
             {

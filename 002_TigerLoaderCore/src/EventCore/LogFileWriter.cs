@@ -112,24 +112,23 @@ namespace TigerLoaderCore.EventCore
         {
             try
             {
-                // create text writer
-                TextWriter textWriter = new StreamWriter(m_logFileLocation);
+                // create text writer; it is closed even when building or writing throws
+                using (TextWriter textWriter = new StreamWriter(m_logFileLocation))
+                {
+                    // create content
+                    StringBuilder strBuilder = new StringBuilder();
+                    strBuilder.Append(LogFileWriter.GetGeneralInfo());
+                    // AppendLine of NewLine leaves a blank line between sections.
+                    strBuilder.AppendLine(Environment.NewLine);
+                    strBuilder.Append(LogFileWriter.GetBootloaderInfo());
+                    strBuilder.AppendLine(Environment.NewLine);
+                    strBuilder.Append(LogFileWriter.GetVersions());
+                    strBuilder.AppendLine(Environment.NewLine);
+                    strBuilder.Append(EventStorage.CompleteReport);
 
-                // create content
-                StringBuilder strBuilder = new StringBuilder();
-                strBuilder.Append(LogFileWriter.GetGeneralInfo());
-                // AppendLine of NewLine leaves a blank line between sections.
-                strBuilder.AppendLine(Environment.NewLine);
-                strBuilder.Append(LogFileWriter.GetBootloaderInfo());
-                strBuilder.AppendLine(Environment.NewLine);
-                strBuilder.Append(LogFileWriter.GetVersions());
-                strBuilder.AppendLine(Environment.NewLine);
-                strBuilder.Append(EventStorage.CompleteReport);
-
-                // write content
-                textWriter.Write(strBuilder.ToString());
-                // If writing throws, the writer is not closed here.
-                textWriter.Close();
+                    // write content
+                    textWriter.Write(strBuilder.ToString());
+                }
 
                 return true;
             }

@@ -36,23 +36,21 @@ namespace TigerLoaderCore.IO
                     throw new Exception("File " + filePath + " not found.");
                 }
 
-                // open file
-                fStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-
-                // allocate data
-                data = new byte[fStream.Length];
-                
-                // read data
-                numBytesRead = fStream.Read(data, 0, data.Length);
-
-                // check that all was read
-                if (numBytesRead != data.Length)
+                // open file; it is closed on every path
+                using (fStream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
-                    throw new Exception("Could not read file completely.");
+                    // allocate data
+                    data = new byte[fStream.Length];
+
+                    // read data
+                    numBytesRead = fStream.Read(data, 0, data.Length);
+
+                    // check that all was read
+                    if (numBytesRead != data.Length)
+                    {
+                        throw new Exception("Could not read file completely.");
+                    }
                 }
-                                
-                // close file
-                fStream.Close();
 
                 // create and save event information
                 EventStorage.AddEvent(new LoaderEvent("Loaded file " + filePath + ", " + data.Length + " bytes.", EventType.Info));
@@ -76,10 +74,11 @@ namespace TigerLoaderCore.IO
             try
             {
                 // save file
-                FileStream fStream = new FileStream(filePath, FileMode.Create);
-                // A null array throws here and is reported as a save failure.
-                fStream.Write(file, 0, file.Length);
-                fStream.Close();
+                using (FileStream fStream = new FileStream(filePath, FileMode.Create))
+                {
+                    // A null array throws here and is reported as a save failure.
+                    fStream.Write(file, 0, file.Length);
+                }
 
                 // create and save event information
                 EventStorage.AddEvent(new LoaderEvent("Saved file " + filePath + ", " + file.Length + " bytes.", EventType.Info));

@@ -409,6 +409,8 @@ namespace TigerLoaderCore.PublicCore
             catch (Exception ex)
             {
                 EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " execution failed. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                resultText = m_failedResultText;
+                UpdateStatus(resultText);
                 result = false;
             }
 
@@ -456,6 +458,8 @@ namespace TigerLoaderCore.PublicCore
             catch (Exception ex)
             {
                 EventStorage.AddEvent(new LoaderEvent(ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                // the next call parses again
+                m_SP = null;
                 return false;
             }
         }
@@ -567,7 +571,7 @@ namespace TigerLoaderCore.PublicCore
         {
             bool result = false;
 
-            String statusMessage = "Validating command " + command + " ... ";
+            String statusMessage = "Validating command " + (m_silentMode ? string.Empty : command + " ") + "... ";
             ReportStatus(statusMessage);
 
             String resultText = string.Empty;
@@ -617,9 +621,7 @@ namespace TigerLoaderCore.PublicCore
                 m_core.Base("sw", fi.DirectoryName);
 
                 // A parser injected through the ScriptParser property skips parsing here, and in
-                // that case a CommandManager must also be injected. After the first run m_SP is no
-                // longer null, so later calls run the cached commands again even when the path is
-                // different.
+                // that case a CommandManager must also be injected. Either way it serves one run.
                 if (m_SP == null)
                 {
                     if (!ParseScriptFile(scriptFilePath))
@@ -635,6 +637,7 @@ namespace TigerLoaderCore.PublicCore
                 // The log file is written whether or not the script succeeded. A failed log write
                 // makes the method return false even when the script ran.
                 result = RunScript();
+                m_SP = null;
 
                 if (LogFileWriter.LogFileRequired)
                 {
@@ -694,7 +697,11 @@ namespace TigerLoaderCore.PublicCore
         public string GetLastEvent()
         {
             String result = String.Empty;
-            // Throws when the event store is empty, because the index becomes -1.
+            // An empty event store gives an empty string.
+            if (EventStorage.Events.Count == 0)
+            {
+                return result;
+            }
             LoaderEvent evt = EventStorage.Events[EventStorage.Events.Count - 1];
             result = evt.Timestamp + " " + evt.Type + ": " + evt.Message + System.Environment.NewLine;
             return result;
