@@ -51,6 +51,25 @@ namespace Tests
         }
 
         [Fact]
+        public void GetParameterMenuMergesDuplicatesAtEveryLevelAndWrapsFirstFunctionOnly()
+        {
+            m_project.IED.SetPropertyValue("ADFilePath", m_project.Write("menus.xml",
+                "<commonSA:Device xmlns:commonSA=\"urn:commonSA\">"
+                + "<commonSA:Object type=\"FUNCTION\"><commonSA:Node id=\"n1\" name=\"F1\"/>"
+                + "<commonSA:Menu id=\"m1\" name=\"Protection\"><commonSA:Menu id=\"a\" name=\"A\" parameter=\"P1\"/><commonSA:Menu id=\"b\" name=\"B\" parameter=\"P2\"/></commonSA:Menu>"
+                + "<commonSA:Menu id=\"m2\" name=\"Control\"><commonSA:Menu id=\"g\" name=\"Group\">"
+                + "<commonSA:Menu id=\"s\" name=\"Sub\"><commonSA:Menu id=\"y\" name=\"Y\" parameter=\"P3\"/></commonSA:Menu>"
+                + "<commonSA:Menu id=\"s\" name=\"Sub\"><commonSA:Menu id=\"z\" name=\"Z\" parameter=\"P4\"/></commonSA:Menu>"
+                + "</commonSA:Menu></commonSA:Menu>"
+                + "<commonSA:Menu id=\"m2\" name=\"Control\"/></commonSA:Object>"
+                + "<commonSA:Object type=\"FUNCTION\"><commonSA:Node id=\"n2\" name=\"F2\"/>"
+                + "<commonSA:Menu id=\"m3\" name=\"Measure\"><commonSA:Menu id=\"c\" name=\"C\" parameter=\"P5\"/><commonSA:Menu id=\"d\" name=\"D\" parameter=\"P6\"/></commonSA:Menu>"
+                + "</commonSA:Object></commonSA:Device>"));
+            Assert.Equal("Tiger[Protection[F1[A=P1,B=P2]],Control[Group[Sub[Y=P3,Z=P4]]],Measure[C=P5,D=P6]]",
+                Dump(m_project.Plugin.GetParameterMenu(m_project.IED)));
+        }
+
+        [Fact]
         public void WizardCancelKeepsObjectInDebugModeAndFinishKeepsIt()
         {
             m_project.Kernel.DebugModeEnabled = true;

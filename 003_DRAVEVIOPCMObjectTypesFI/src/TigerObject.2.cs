@@ -372,7 +372,10 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                         ticks = ticks - startTime.Ticks;
                         fileReadTime = fileReadTime + ticks;
                     }
-                    catch { }
+                    catch
+                    {
+                        new PCMToolMessage(resourceManager.GetString("invalidProperties"), Logging.Category.Warning);
+                    }
                     // Dots become underscores so the id matches the keys built from the file, for
                     // example "A.B+C" becomes "A_B+C". Names containing "DNP3.0" keep their dots.
                     if (functionId.Contains("."))
@@ -457,6 +460,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                     catch (Exception ex)
                     {
                         new PCMToolMessage(resourceManager.GetString("invalidResourceFile") + ex.Message, Logging.Category.Warning);
+                        xReader.Close();
                         return null;
                     }
                     List<IParameterTypeData> parameters = new List<IParameterTypeData>();
@@ -539,15 +543,15 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                                         break;
                                     if (xReader.Prefix.Equals("commonSA") && xReader.LocalName.Equals("Parameter") && xReader.NodeType != XmlNodeType.EndElement)
                                     {
+                                        // The attribute is read before ReadOuterXml moves the
+                                        // reader past the element.
+                                        string numberOfCases = xReader.GetAttribute("cases");
                                         string xml = xReader.ReadOuterXml();
                                         innerChange = true;
                                         string spareXML = "";
-                                        string numberOfCases = "0";
                                         // Celsius units are tagged with an absolute-temperature
                                         // conversion before the XML is parsed.
                                         xml = xml.Replace("unit=\"°C\"", "unit=\"°C\" unitConversion=\"absolutetemperature\"");
-
-                                        numberOfCases = xReader.GetAttribute("cases");
 
                                         PST.ParameterData pTemp = null;
                                         pTemp = new PST.ParameterData(numberOfCases, xml, resMgr, nso);
@@ -575,7 +579,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                                                 spareXML = xml.Replace(pTemp.NativeName, pTemp.NativeName + "_SG_" + setting);
                                                 spareXML = spareXML.Insert(spareXML.IndexOf("dataCategory="), "groupNumber=\"" + setting + "\" ");
                                                 DateTime spareStart = DateTime.Now;
-                                                spare = new PST.ParameterData(xReader.GetAttribute("cases"), spareXML, resMgr, nso);
+                                                spare = new PST.ParameterData(numberOfCases, spareXML, resMgr, nso);
                                                 // Time spent constructing each group copy is added
                                                 // to parameterReaderReading for timing only.
                                                 long ticks = DateTime.Now.Ticks;

@@ -245,9 +245,10 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
         /// </summary>
         public void Unload_ad_documents(IPCMNavigatorStructureObject nso)
         {
-            // With an nso, only that guid's documents are released. With null, both whole caches
-            // are dropped, and GetSCLTypeData rebuilds them on its next call.
-            if (nso != null)
+            // With an nso, only that guid's documents are released. With null, or when the caches
+            // are already dropped, both whole caches are dropped, and GetSCLTypeData rebuilds them
+            // on its next call.
+            if (nso != null && ad_documents != null)
             {
                 ad_documents[nso.GuidValue] = null;
                 ad_type_data_documents[nso.GuidValue] = null;

@@ -261,7 +261,8 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
         foreach (System.Xml.XmlNode node2 in node1.ChildNodes)
           foreach (System.Xml.XmlNode node3 in node2.ChildNodes)
           {
-            if (string.Compare(node3.LocalName, "Menu", true) == 0)
+            // A Menu already queued for removal merges nothing, so its kept copy stays.
+            if (string.Compare(node3.LocalName, "Menu", true) == 0 && !checkedNodes.Contains(node3))
             {
               foreach (System.Xml.XmlNode node4 in node3.ParentNode.ChildNodes)
               {
@@ -283,8 +284,8 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                       }
                     }
 
-                    // Both copies of a duplicate pair see each other. A node that already received
-                    // children is never queued for removal, so one of the pair survives.
+                    // The first copy of a duplicate set keeps its children and receives the others';
+                    // the later copies are queued for removal.
                     if (!nodesToBeAdded.ContainsKey(node4))
                     {
                       checkedNodes.Add(node4);
@@ -344,9 +345,9 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
         {
           foreach (System.Xml.XmlNode node2 in node1.ChildNodes)
           {
-            // Only the commonSA:Object elements whose type is FUNCTION, compared
-            // case-insensitively, get the extra layer.
-            if (node2.Prefix.Equals("commonSA") && node2.LocalName.Equals("Object") &&
+            // Only the first commonSA:Object element whose type is FUNCTION, compared
+            // case-insensitively, and whose Menu qualifies gets the extra layer.
+            if (oldMenuNode == null && node2.Prefix.Equals("commonSA") && node2.LocalName.Equals("Object") &&
               node2.NodeType != System.Xml.XmlNodeType.EndElement && string.Compare(node2.Attributes["type"].Value, "FUNCTION", true) == 0)
             {
               foreach (System.Xml.XmlNode node3 in node2.ChildNodes)
@@ -421,7 +422,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
       foreach (System.Xml.XmlNode oldParentNode in newParentNode.ChildNodes)
       {
         //step 1 - check parents
-        if (string.Compare(oldParentNode.LocalName, "Menu", true) == 0)
+        if (string.Compare(oldParentNode.LocalName, "Menu", true) == 0 && !checkedNodes.Contains(oldParentNode))
         {
           foreach (System.Xml.XmlNode node4 in newParentNode.ChildNodes)
           {
@@ -462,8 +463,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
         //step 2 - next level node
         if (oldParentNode.HasChildNodes && !checkedNodes.Contains(oldParentNode))
         {
-          foreach (System.Xml.XmlNode oldChildNode in oldParentNode.ChildNodes)     //loop and call recursive
-            RecursiveMenuFixer(oldChildNode);
+          RecursiveMenuFixer(oldParentNode);
         }
       }
 
