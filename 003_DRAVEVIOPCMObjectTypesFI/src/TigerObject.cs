@@ -324,7 +324,6 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
       foreach (System.Xml.XmlNode node8 in nodesToBeAdded.Keys)
       {
         System.Xml.XmlNode nodeWithA = node8;
-        if (!checkedNodes.Contains(nodeWithA))
         foreach (System.Xml.XmlNode node9 in nodesToBeAdded[node8])
         {
           System.Xml.XmlNode nodeToA = node9;
