@@ -56,7 +56,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
         public ISCLTypeData GetSCLTypeData(IPCMNavigatorStructureObject nso)
         {
             // load XmlDocument
-            string sDocumentATH = string.Empty;
+            string sDocumentPath = string.Empty;
 
             // A failure to resolve the device file path is swallowed on purpose. The empty path
             // that results sends the code to the fallback below instead of aborting the export.
@@ -64,17 +64,17 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             {
                 // Get device file path
 
-                sDocumentATH = ConPackUtilities.ConPackUtilities.GetDeviceFilePath(GetParentIEDNso(nso));
+                sDocumentPath = ConPackUtilities.ConPackUtilities.GetDeviceFilePath(GetParentIEDNso(nso));
             }
             catch
             {
             }
 
             // If there is no device file, or the path names a file that does not exist, the AD
-            // file path is used instead. From here on sDocumentATH is the file that feeds the main
+            // file path is used instead. From here on sDocumentPath is the file that feeds the main
             // document cache.
-            if (string.IsNullOrEmpty(sDocumentATH) || !File.Exists(sDocumentATH) )
-            sDocumentATH = ConPackUtilities.ConPackUtilities.GetADFilePath(GetParentIEDNso(nso));
+            if (string.IsNullOrEmpty(sDocumentPath) || !File.Exists(sDocumentPath) )
+            sDocumentPath = ConPackUtilities.ConPackUtilities.GetADFilePath(GetParentIEDNso(nso));
 
             // The caches can be null here, because Unload_ad_documents with a null nso drops both
             // dictionaries. They are created again lazily on the next call.
@@ -108,7 +108,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                 if (splitArr.Length > 0)
                     tempCheck = splitArr[splitArr.Length - 1].ToUpper().Trim();
 
-                splitArr = sDocumentATH.Split(new Char[] { '\\' });
+                splitArr = sDocumentPath.Split(new Char[] { '\\' });
                 if (splitArr.Length > 0)
                     tempCheck1 = splitArr[splitArr.Length - 1].ToUpper().Trim();
 
@@ -135,7 +135,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                 ad_documents[nso.GuidValue].XmlResolver = null;
                 // Load throws if the file is missing or malformed. Nothing here catches it, so the
                 // caller sees the failure, and the cache entry stays as a fresh empty XmlDocument.
-                ad_documents[nso.GuidValue].Load(sDocumentATH);
+                ad_documents[nso.GuidValue].Load(sDocumentPath);
                 DeleteSCLDispatcherTempFiles();
                 l_SclDispTempFolders = new List<string>();
             }
@@ -144,7 +144,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             exportPath = ConPackUtilities.ConPackUtilities.GetADFilePath(GetParentIEDNso(nso));
             // When the device file and the AD file are the same path, one document instance serves
             // both roles instead of being parsed twice.
-            if (exportPath == sDocumentATH)
+            if (exportPath == sDocumentPath)
             {
                 ad_type_data_documents[nso.GuidValue] = ad_documents[nso.GuidValue];
             }
@@ -460,7 +460,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
 
             string sARHelpPath = "";
             string sLabelPrintPath = "";
-            string sEngineeringIsogDocPath = "";
+            string sTechnicalManualPath = "";
             string sDNPPointListPath = "";
             string sIEC103PointListPath = "";
             string sModbusPointListPath = "";
@@ -597,13 +597,13 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                 {
                     // This path is kept because the AR helper verb below passes it to the tool as
                     // an argument.
-                    sEngineeringIsogDocPath = Path.Combine(sRelPath, "REF615 2.0 IEC Technical Manual_D.pdf");
-                    oVerbIDs.Add(new PCMDocumentVerb(resourceManager.GetString("technicalManual"), sEngineeringIsogDocPath));
+                    sTechnicalManualPath = Path.Combine(sRelPath, "REF615 2.0 IEC Technical Manual_D.pdf");
+                    oVerbIDs.Add(new PCMDocumentVerb(resourceManager.GetString("technicalManual"), sTechnicalManualPath));
                 }
                 else if (File.Exists(Path.Combine(sDefaultOption, "REF615 2.0 IEC Technical Manual_D.pdf")))
                 {
-                    sEngineeringIsogDocPath = Path.Combine(sDefaultOption, "REF615 2.0 IEC Technical Manual_D.pdf");
-                    oVerbIDs.Add(new PCMDocumentVerb(resourceManager.GetString("technicalManual"), sEngineeringIsogDocPath));
+                    sTechnicalManualPath = Path.Combine(sDefaultOption, "REF615 2.0 IEC Technical Manual_D.pdf");
+                    oVerbIDs.Add(new PCMDocumentVerb(resourceManager.GetString("technicalManual"), sTechnicalManualPath));
                 }
 
                 if (File.Exists(Path.Combine(sRelPath, "REF615 2.0 IEC DNP 3.0 Point List Manual_A.pdf")))
@@ -660,12 +660,12 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             {
                 PCMDocumentVerb oVerb = new PCMDocumentVerb(resourceManager.GetString("arHelper"), sARHelpPath);
 
-                if (!string.IsNullOrEmpty(sEngineeringIsogDocPath))
+                if (!string.IsNullOrEmpty(sTechnicalManualPath))
                 {
                     // The argument is appended after '?', giving for example:
                     // tool.exe?"C:\Docs\manual.pdf" 154. Without a technical manual, the helper is
                     // added with no argument.
-                    oVerb = new PCMDocumentVerb(resourceManager.GetString("arHelper"), sARHelpPath + "?\"" + sEngineeringIsogDocPath + "\" " + arInfoLabel); //-- AR Tool Language mapping
+                    oVerb = new PCMDocumentVerb(resourceManager.GetString("arHelper"), sARHelpPath + "?\"" + sTechnicalManualPath + "\" " + arInfoLabel); //-- AR Tool Language mapping
                 }
 
                 oVerbIDs.Add(oVerb);

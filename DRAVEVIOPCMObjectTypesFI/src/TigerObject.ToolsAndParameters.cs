@@ -101,8 +101,8 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             wiz.FormBorderStyle = FormBorderStyle.FixedToolWindow;
             // Reading Handle forces the form's window to be created. Without it, the BeginInvoke
             // call below would have no handle to post to.
-            IntPtr aa = wiz.Handle;
-            PCMToolMessage ptm = new PCMToolMessage("Got wizard window handle: " + aa.ToString(), Logging.Category.Info);
+            IntPtr handle = wiz.Handle;
+            PCMToolMessage ptm = new PCMToolMessage("Got wizard window handle: " + handle.ToString(), Logging.Category.Info);
             
             // The object the wizard works on is remembered so the cancel handler can delete it.
             // The finish handler only forgets it, which keeps the object.

@@ -508,12 +508,12 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
       foreach (string directory in directories)
       {
         string[] parts = directory.Split(System.IO.Path.DirectorySeparatorChar);
-        string shorty = parts[parts.Length - 1].ToLower();
+        string folderName = parts[parts.Length - 1].ToLower();
 
-        if (allKeepFiles.ContainsKey(shorty))
+        if (allKeepFiles.ContainsKey(folderName))
         {
           List<System.Text.RegularExpressions.Regex> allow = new List<System.Text.RegularExpressions.Regex>();
-          string[] keepList = (string[])allKeepFiles[shorty];
+          string[] keepList = (string[])allKeepFiles[folderName];
           foreach (var a in keepList)
             {
             // Turns a wildcard into an anchored regex. For example, "*.xml" becomes "^.*\.xml$".

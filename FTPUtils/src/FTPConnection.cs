@@ -247,18 +247,18 @@ namespace FTPUtils
                 log = log + "Host response: " + response.StatusDescription + "\n";
 
                 // initialize objects for reading list out of response
-                Stream responseSream = null;
+                Stream responseStream = null;
                 StreamReader reader = null;
 
                 try
                 {
-                    responseSream = response.GetResponseStream();
-                    if (responseSream == null)
+                    responseStream = response.GetResponseStream();
+                    if (responseStream == null)
                     {
                         throw new Exception("Response stream was null.");
                     }
 
-                    reader = new StreamReader(responseSream, Encoding.UTF8);
+                    reader = new StreamReader(responseStream, Encoding.UTF8);
 
                     if (reader != null)
                     {
@@ -300,9 +300,9 @@ namespace FTPUtils
                     {
                         reader.Close();
                     }
-                    if (responseSream != null)
+                    if (responseStream != null)
                     {
-                        responseSream.Close();
+                        responseStream.Close();
                     }
                     if (response != null)
                     {
