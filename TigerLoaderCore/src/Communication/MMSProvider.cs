@@ -34,11 +34,11 @@ namespace TigerLoaderCore.Communication
             {
                 // An empty string makes the index throw, which the catch below rewraps as a data
                 // failure.
-                if (!data[0].Equals(@"""""""".ToCharArray()[0]))
+                if (!data[0].Equals('"'))
                 {
                     throw new Exception("Invalid syntax, data must begin with quotation mark character.");
                 }
-                else if (!data[data.Length - 1].Equals(@"""""""".ToCharArray()[0]))
+                else if (!data[data.Length - 1].Equals('"'))
                 {
                     throw new Exception("Invalid syntax, data must end with quotation mark character.");
                 }

@@ -286,12 +286,12 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to get supported commands. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to get supported commands. " + ex.Message, EventType.Error));
                 resultText = m_failedResultText;
 
                 UpdateStatus(resultText);
             }
-            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, EventType.Info));
             return commands;
         }
 
@@ -303,7 +303,7 @@ namespace TigerLoaderCore.PublicCore
         /// </summary>
         private bool ValidateCommand(Command command)
         {
-            EventStorage.AddEvent(new LoaderEvent("Validating command " + command.CommandName + "...", TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent("Validating command " + command.CommandName + "...", EventType.Info));
 
             foreach (MethodInfo method in m_methods)
             {
@@ -313,17 +313,17 @@ namespace TigerLoaderCore.PublicCore
                     // InvokeMember, which converts or fails at run time.
                     if (command.Arguments.Count == method.GetParameters().Length)
                     {
-                        EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " is valid.", TigerLoaderCore.EventCore.EventType.Info));
+                        EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " is valid.", EventType.Info));
                         return true;
                     }
                     else
                     {
-                        EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " argument count mismatch. Should contain " + method.GetParameters().Length + " attributes, contained " + command.Arguments.Count + ".", TigerLoaderCore.EventCore.EventType.Error));
+                        EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " argument count mismatch. Should contain " + method.GetParameters().Length + " attributes, contained " + command.Arguments.Count + ".", EventType.Error));
                         return false;
                     }
                 }
             }
-            EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " not found.", TigerLoaderCore.EventCore.EventType.Error));
+            EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " not found.", EventType.Error));
 
             return false;
         }
@@ -350,7 +350,7 @@ namespace TigerLoaderCore.PublicCore
 
             commandStatus += " ... ";
 
-            EventStorage.AddEvent(new LoaderEvent(commandStatus, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(commandStatus, EventType.Info));
 
             ReportStatus(commandStatus);
             string resultText = string.Empty;
@@ -408,13 +408,13 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " execution failed. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Command " + command.CommandName + " execution failed. " + ex.Message, EventType.Error));
                 resultText = m_failedResultText;
                 UpdateStatus(resultText);
                 result = false;
             }
 
-            EventStorage.AddEvent(new LoaderEvent(commandStatus + resultText, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(commandStatus + resultText, EventType.Info));
             return result;
         }
 
@@ -431,11 +431,11 @@ namespace TigerLoaderCore.PublicCore
                 m_SP = new ScriptParser();
                 m_SP.ParseScriptFile(filePath);
 
-                EventStorage.AddEvent(new LoaderEvent("Script file " + filePath + " parsed successfully.", TigerLoaderCore.EventCore.EventType.Info));
+                EventStorage.AddEvent(new LoaderEvent("Script file " + filePath + " parsed successfully.", EventType.Info));
                 if (m_SP.CommandsExist)
                 {
                     m_commandManager = new CommandManager(m_SP.Commands);
-                    EventStorage.AddEvent(new LoaderEvent(m_commandManager.Commands.Count.ToString() + " commands found from " + filePath + ".", TigerLoaderCore.EventCore.EventType.Info));
+                    EventStorage.AddEvent(new LoaderEvent(m_commandManager.Commands.Count.ToString() + " commands found from " + filePath + ".", EventType.Info));
                 }
                 else
                 {
@@ -446,18 +446,18 @@ namespace TigerLoaderCore.PublicCore
                     // PlusCodeRuleManager is static, so the rules parsed here remain in effect for
                     // later runs until they are parsed again.
                     PlusCodeRuleManager.ParsePlusCodeRules(m_SP.PlusCodeRules);
-                    EventStorage.AddEvent(new LoaderEvent(PlusCodeRuleManager.PlusCodeRules.Count.ToString() + " plus code rules found from " + filePath + ".", TigerLoaderCore.EventCore.EventType.Info));
+                    EventStorage.AddEvent(new LoaderEvent(PlusCodeRuleManager.PlusCodeRules.Count.ToString() + " plus code rules found from " + filePath + ".", EventType.Info));
                 }
                 else
                 {
-                    EventStorage.AddEvent(new LoaderEvent("Plus code rules not found.", TigerLoaderCore.EventCore.EventType.Info));
+                    EventStorage.AddEvent(new LoaderEvent("Plus code rules not found.", EventType.Info));
                 }
 
                 return true;
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent(ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent(ex.Message, EventType.Error));
                 // the next call parses again
                 m_SP = null;
                 return false;
@@ -482,7 +482,7 @@ namespace TigerLoaderCore.PublicCore
                     }
                 }
 
-                EventStorage.AddEvent(new LoaderEvent("All script commands are valid.", TigerLoaderCore.EventCore.EventType.Info));
+                EventStorage.AddEvent(new LoaderEvent("All script commands are valid.", EventType.Info));
 
                 int curCmd = 0;
 
@@ -508,7 +508,7 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to run script file. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to run script file. " + ex.Message, EventType.Error));
 
                 // A failure while closing is only logged, so the original script failure still
                 // decides the false result.
@@ -521,7 +521,7 @@ namespace TigerLoaderCore.PublicCore
                 }
                 catch (Exception cae)
                 {
-                    EventStorage.AddEvent(new LoaderEvent(cae.Message, TigerLoaderCore.EventCore.EventType.Error));
+                    EventStorage.AddEvent(new LoaderEvent(cae.Message, EventType.Error));
                 }
 
                 return false;
@@ -554,7 +554,7 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to execute command. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to execute command. " + ex.Message, EventType.Error));
                 result = false;
             }
             m_core.CloseAll();
@@ -592,14 +592,14 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to validate command. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to validate command. " + ex.Message, EventType.Error));
                 resultText = m_failedResultText;
 
                 UpdateStatus(resultText);
                 result = false;
             }
 
-            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, EventType.Info));
 
             return result;
         }
@@ -664,7 +664,7 @@ namespace TigerLoaderCore.PublicCore
                         writeOk = true;
                     }
 
-                    EventStorage.AddEvent(new LoaderEvent(resultMsg + resultText, TigerLoaderCore.EventCore.EventType.Info));
+                    EventStorage.AddEvent(new LoaderEvent(resultMsg + resultText, EventType.Info));
 
                     if (!writeOk)
                     {
@@ -675,7 +675,7 @@ namespace TigerLoaderCore.PublicCore
             catch (Exception ex)
             {
                 string errMsg = "Failed to execute script. " + ex.Message;
-                EventStorage.AddEvent(new LoaderEvent(errMsg, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent(errMsg, EventType.Error));
                 result = false;
             }
             return result;
@@ -703,7 +703,7 @@ namespace TigerLoaderCore.PublicCore
                 return result;
             }
             LoaderEvent evt = EventStorage.Events[EventStorage.Events.Count - 1];
-            result = evt.Timestamp + " " + evt.Type + ": " + evt.Message + System.Environment.NewLine;
+            result = evt.Timestamp + " " + evt.Type + ": " + evt.Message + Environment.NewLine;
             return result;
         }
 
@@ -765,7 +765,7 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to set product info. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to set product info. " + ex.Message, EventType.Error));
                 resultText = m_failedResultText;
 
                 UpdateStatus(resultText);
@@ -773,7 +773,7 @@ namespace TigerLoaderCore.PublicCore
                 result = false;
             }
 
-            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, EventType.Info));
 
             return result;
         }
@@ -819,7 +819,7 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to set IP. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to set IP. " + ex.Message, EventType.Error));
                 resultText = m_failedResultText;
 
                 UpdateStatus(resultText);
@@ -828,7 +828,7 @@ namespace TigerLoaderCore.PublicCore
 
             }
 
-            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, EventType.Info));
 
             return result;
 
@@ -874,7 +874,7 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to set eeprom. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to set eeprom. " + ex.Message, EventType.Error));
                 resultText = m_failedResultText;
 
                 UpdateStatus(resultText);
@@ -882,7 +882,7 @@ namespace TigerLoaderCore.PublicCore
                 result = false;
             }
 
-            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, EventType.Info));
 
             return result;
         }
@@ -927,7 +927,7 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to set plus code. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to set plus code. " + ex.Message, EventType.Error));
                 resultText = m_failedResultText;
 
                 UpdateStatus(resultText);
@@ -935,7 +935,7 @@ namespace TigerLoaderCore.PublicCore
                 result = false;
             }
 
-            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, EventType.Info));
 
             return result;
         }
@@ -981,7 +981,7 @@ namespace TigerLoaderCore.PublicCore
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to set order number. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to set order number. " + ex.Message, EventType.Error));
                 resultText = m_failedResultText;
 
                 UpdateStatus(resultText);
@@ -989,7 +989,7 @@ namespace TigerLoaderCore.PublicCore
                 result = false;
             }
 
-            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, TigerLoaderCore.EventCore.EventType.Info));
+            EventStorage.AddEvent(new LoaderEvent(statusMessage + resultText, EventType.Info));
 
             return result;
         }
@@ -1005,13 +1005,13 @@ namespace TigerLoaderCore.PublicCore
             try
             {
                 m_silentMode = true;
-                EventStorage.AddEvent(new LoaderEvent("Silent mode enabled.", TigerLoaderCore.EventCore.EventType.Info));
+                EventStorage.AddEvent(new LoaderEvent("Silent mode enabled.", EventType.Info));
 
                 return true;
             }
             catch (Exception ex)
             {
-                EventStorage.AddEvent(new LoaderEvent("Failed to set silent mode. " + ex.Message, TigerLoaderCore.EventCore.EventType.Error));
+                EventStorage.AddEvent(new LoaderEvent("Failed to set silent mode. " + ex.Message, EventType.Error));
 
                 return false;
             }
