@@ -467,8 +467,6 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             // This label is appended to the AR helper launch argument, after the quoted manual
             // path.
             string arInfoLabel = "154";
-            string arInfo = @"\";
-            char[] chars = arInfo.ToCharArray();
 
             // Lets find the path for the Tiger folder in the ComponentPack as supplied 
             sProduct = System.IO.Path.GetDirectoryName(this.GetType().Assembly.Location);
@@ -476,8 +474,6 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             // Documents sit two levels above the assembly's folder. For an assembly in
             // ...\Pack\Bin\X, this gives ...\Pack.
             sProduct = System.IO.Directory.GetParent(sProduct).Parent.FullName;
-            string[] pathSplitted = null;
-            pathSplitted = sProduct.Split(chars);
 
             // The last-resort folder is Documents\EN\IEC under the pack root.
             sDefaultOption = Path.Combine(Path.Combine(Path.Combine(sProduct, sDefaultOption), "EN"), "IEC");
@@ -713,10 +709,9 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                     sLabelPrintInfo += "default";
                     sLabelPrintInfo += "\"";
                 }
-                string labelPrintOption = sLabelPrintInfo;
                 // The verb target is the exe path with the '?' argument glued on directly, with no
                 // separator.
-                PCMDocumentVerb oVerb = new PCMDocumentVerb(resourceManager.GetString("labelPrinting"), sLabelPrintPath + labelPrintOption);
+                PCMDocumentVerb oVerb = new PCMDocumentVerb(resourceManager.GetString("labelPrinting"), sLabelPrintPath + sLabelPrintInfo);
 
                 oVerbIDs.Add(oVerb);
             }

@@ -170,8 +170,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             }
 
             string newPath = "";
-            string revision = "2.0";
-            revision = this.ConPackRevision;
+            string revision = this.ConPackRevision;
             // Revision "1.3" reuses the "1.2" description directory.
             if(String.Compare(revision,"1.3")==0)
                 revision = "1.2";
@@ -184,7 +183,6 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             newPath = Path.Combine(GetDescriptionFileDirectory(e.Nso), e.Nso.GuidValue.ToString() + "_" + ConPackUtilities.ConPackUtilities.GetParentNso(e.Nso, DataStructureObjectType.IEC61850BayElement).Caption + "_newAD.xml");
             File.Copy(filePath, newPath, true);
 
-            newPath = filePath;
             // The same source file is also installed as the device file, again into both folders,
             // and the revision copy is registered.
             newPath = Path.Combine(Path.Combine(GetDescriptionFileDirectory(e.Nso), revision), e.Nso.GuidValue.ToString() + "_" + ConPackUtilities.ConPackUtilities.GetParentNso(e.Nso, DataStructureObjectType.IEC61850BayElement).Caption + "_newDevice.xml");
@@ -368,9 +366,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                         }
                         // Elapsed ticks for the id lookup are added to fileReadTime. This is only
                         // timing and has no effect on the result.
-                        long ticks = DateTime.Now.Ticks;
-                        ticks = ticks - startTime.Ticks;
-                        fileReadTime = fileReadTime + ticks;
+                        fileReadTime += DateTime.Now.Ticks - startTime.Ticks;
                     }
                     catch
                     {
@@ -409,8 +405,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
 
                 if (string.IsNullOrEmpty(functionId)) return null;
 
-                String resourceFile = "";
-                resourceFile = ConPackUtilities.ConPackUtilities.GetADFilePath(nso);
+                String resourceFile = ConPackUtilities.ConPackUtilities.GetADFilePath(nso);
                 String resourceDirectory = "";
                 ConPackUtilities.OrderCodeVersionInfo info = ConPackUtilities.ConPackUtilities.GetOrderCodeVersionInfo(nso);
 
@@ -553,8 +548,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                                         // conversion before the XML is parsed.
                                         xml = xml.Replace("unit=\"°C\"", "unit=\"°C\" unitConversion=\"absolutetemperature\"");
 
-                                        PST.ParameterData pTemp = null;
-                                        pTemp = new PST.ParameterData(numberOfCases, xml, resMgr, nso);
+                                        PST.ParameterData pTemp = new PST.ParameterData(numberOfCases, xml, resMgr, nso);
                                         PST.ParameterData spare = null;
                                         pTemp.IEC61850Name = pTemp.NativeName;
 
@@ -575,16 +569,13 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                                             // native name in the XML.
                                             for (int setting = 1; setting < 5; setting++)
                                             { //setting groups!
-                                                spare = null;
                                                 spareXML = xml.Replace(pTemp.NativeName, pTemp.NativeName + "_SG_" + setting);
                                                 spareXML = spareXML.Insert(spareXML.IndexOf("dataCategory="), "groupNumber=\"" + setting + "\" ");
                                                 DateTime spareStart = DateTime.Now;
                                                 spare = new PST.ParameterData(numberOfCases, spareXML, resMgr, nso);
                                                 // Time spent constructing each group copy is added
                                                 // to parameterReaderReading for timing only.
-                                                long ticks = DateTime.Now.Ticks;
-                                                ticks = ticks - spareStart.Ticks;
-                                                parameterReaderReading = parameterReaderReading + ticks;
+                                                parameterReaderReading += DateTime.Now.Ticks - spareStart.Ticks;
                                                 spare.IEC61850Name = spare.NativeName;
                                                 parameters.Add(spare);
                                             }
@@ -637,8 +628,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                                     // stored as both "<shortName>+Settings" and "Foo+Settings".
                                     if (String.Compare(typeName, "Settings", true) == 0)
                                     {
-                                        string motherName = "";
-                                        motherName = xTemp.Substring(0, xTemp.LastIndexOf("_")) + "+" + typeName;
+                                        string motherName = xTemp.Substring(0, xTemp.LastIndexOf("_")) + "+" + typeName;
                                         if (!collectedParameters.ContainsKey(parentGuid))
                                             collectedParameters.Add(parentGuid, new Dictionary<string, List<IParameterTypeData>>());
                                         if (collectedParameters[parentGuid].ContainsKey(motherName))
@@ -658,9 +648,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
                         }
                         resMgr = null;
                         xReader.Close();
-                        long ticks2 = DateTime.Now.Ticks;
-                        ticks2 = ticks2 - startTime.Ticks;
-                        parameterTypeDataReading = parameterTypeDataReading + ticks2;
+                        parameterTypeDataReading += DateTime.Now.Ticks - startTime.Ticks;
                         // After the full pass, only the group that was asked for is returned; if
                         // it was not found, the result is null.
                         if (collectedParameters.ContainsKey(parentGuid))

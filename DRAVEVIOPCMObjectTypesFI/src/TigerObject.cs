@@ -312,22 +312,18 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
       // nodes while enumerating ChildNodes would change the collections being walked.
       foreach (System.Xml.XmlNode node6 in nodesToBeRemoved.Keys)
       {
-        System.Xml.XmlNode nodeWithR = node6;
         foreach (System.Xml.XmlNode node7 in nodesToBeRemoved[node6])
         {
-          System.Xml.XmlNode nodeToR = node7;
-          nodeWithR.RemoveChild(nodeToR);
+          node6.RemoveChild(node7);
         }
       }
       // AppendChild moves each child out of the removed duplicate into the surviving menu, after
       // that menu's own children.
       foreach (System.Xml.XmlNode node8 in nodesToBeAdded.Keys)
       {
-        System.Xml.XmlNode nodeWithA = node8;
         foreach (System.Xml.XmlNode node9 in nodesToBeAdded[node8])
         {
-          System.Xml.XmlNode nodeToA = node9;
-          nodeWithA.AppendChild(nodeToA);
+          node8.AppendChild(node9);
         }
       }
 
@@ -468,23 +464,19 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
 
       foreach (System.Xml.XmlNode node6 in nodesToBeRemoved.Keys)
       {
-        System.Xml.XmlNode nodeWithR = node6;
         foreach (System.Xml.XmlNode node7 in nodesToBeRemoved[node6])
         {
-          System.Xml.XmlNode nodeToR = node7;
-          nodeWithR.RemoveChild(nodeToR);
+          node6.RemoveChild(node7);
         }
       }
       foreach (System.Xml.XmlNode node8 in nodesToBeAdded.Keys)
       {
-        System.Xml.XmlNode nodeWithA = node8;
         // A node queued for removal does not receive children, because it is being dropped.
-        if (!checkedNodes.Contains(nodeWithA))
+        if (!checkedNodes.Contains(node8))
         {
           foreach (System.Xml.XmlNode node9 in nodesToBeAdded[node8])
           {
-            System.Xml.XmlNode nodeToA = node9;
-            nodeWithA.AppendChild(nodeToA);
+            node8.AppendChild(node9);
           }
         }
       }
