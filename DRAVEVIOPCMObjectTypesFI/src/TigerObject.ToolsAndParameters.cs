@@ -102,7 +102,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
             // Reading Handle forces the form's window to be created. Without it, the BeginInvoke
             // call below would have no handle to post to.
             IntPtr handle = wiz.Handle;
-            PCMToolMessage ptm = new PCMToolMessage("Got wizard window handle: " + handle.ToString(), Logging.Category.Info);
+            new PCMToolMessage("Got wizard window handle: " + handle.ToString(), Logging.Category.Info);
             
             // The object the wizard works on is remembered so the cancel handler can delete it.
             // The finish handler only forgets it, which keeps the object.

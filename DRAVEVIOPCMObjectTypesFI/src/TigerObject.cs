@@ -402,7 +402,7 @@ namespace DRAVEVIO.PCM.ObjectTypes.FI
       }
       catch (Exception ex)
       {
-        PCMToolMessage message = new PCMToolMessage("Adding extra menu layer failed! " + ex.Message, DRAVEVIO.PCM.Utility.Logging.Category.CAT_ERROR, "");
+        new PCMToolMessage("Adding extra menu layer failed! " + ex.Message, DRAVEVIO.PCM.Utility.Logging.Category.CAT_ERROR, "");
       }
     }
 
